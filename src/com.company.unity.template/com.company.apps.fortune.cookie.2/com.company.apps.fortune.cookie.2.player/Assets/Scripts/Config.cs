@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class Config
+{
+    public static int LEAST_CASH_TO_ENTER_FREE_CASH = 10;
+}

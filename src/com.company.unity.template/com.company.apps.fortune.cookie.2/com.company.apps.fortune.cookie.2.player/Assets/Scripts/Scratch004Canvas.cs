@@ -78,7 +78,7 @@ public class Scratch004Canvas : MonoBehaviour
 
     private IEnumerator realEnd()
     {
-        AsyncOperation operation = SceneManager.LoadSceneAsync(3);
+        AsyncOperation operation = SceneManager.LoadSceneAsync(4);
 
         while (!operation.isDone)
         {

@@ -134,7 +134,7 @@ namespace UnityEngine
     public static class Engine
     {
         public const float frameTime = 1f / 60f;
-        public static float time { get; private set; }
+        static float time;
         internal static int frame;
         internal static List<GameObject> objects = new List<GameObject>();
         internal static List<Routine> routines = new List<Routine>();

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -31,7 +32,7 @@ public class CardTests
     static void AssertEnded(Game game, string action, string credit)
     {
         AssertOpensAgain(game, action.Substring(2));
-        JObject log = game.Posted("/api/log/")[0];
+        JObject log = Assert.Single(game.Posted("/api/log/"));
         Assert.Equal(("u1", action, credit, "JWT t1"), ((string)log["uid"], (string)log["action"], (string)log["credit"], (string)log["authorization"]));
     }
 
@@ -74,6 +75,18 @@ public class CardTests
         Assert.Contains("WinPopup(Clone)", game.Under("Canvas"));
         Assert.Equal(12 - 1 + 10, Global.Player.GetCredit());
         AssertEnded(game, "004", "21");
+    }
+
+    [Theory]
+    [InlineData(3)]
+    [InlineData(4)]
+    public void CardTheServerCannotDealLogsTheErrorAndIsNotParsed(int scene)
+    {
+        using Game game = new Game(scene);
+        Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:1");
+        game.RunUntil(() => game.Log.Contains("Response: "));
+        Assert.Contains("Error: ", game.Log);
+        Assert.DoesNotContain("Exception", game.Log);
     }
 
     [Fact]

@@ -117,6 +117,7 @@ namespace UnityEngine
     public class MonoBehaviour : Component
     {
         internal bool started;
+        public bool enabled = true;
 
         public void StartCoroutine(IEnumerator routine)
         {
@@ -183,7 +184,7 @@ namespace UnityEngine
             foreach (GameObject gameObject in objects.ToArray())
             {
                 MonoBehaviour behaviour = gameObject.GetComponent<MonoBehaviour>();
-                if (behaviour != null && gameObject.activeSelf)
+                if (behaviour != null && gameObject.activeSelf && behaviour.enabled)
                 {
                     behaviours.Add(behaviour);
                 }

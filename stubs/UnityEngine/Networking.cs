@@ -35,12 +35,22 @@ namespace UnityEngine.Networking
 
     public class UnityWebRequest
     {
+        public enum Result
+        {
+            InProgress,
+            Success,
+            ConnectionError,
+            ProtocolError
+        }
+
         static readonly HttpClient client = new HttpClient();
         readonly string url;
         readonly string method;
         readonly Dictionary<string, string> headers = new Dictionary<string, string>();
         public UploadHandler uploadHandler;
         public DownloadHandler downloadHandler;
+        public Result result { get; private set; }
+        public string error { get; private set; }
 
         public UnityWebRequest(string url, string method)
         {
@@ -54,7 +64,7 @@ namespace UnityEngine.Networking
         }
 
         /// <summary>
-        /// The operation is done once the answer is in downloadHandler.text; a failed request leaves it empty and logs why.
+        /// The operation is done once the answer is in downloadHandler.text; a failed request leaves it empty, logs why and sets result and error.
         /// </summary>
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
@@ -76,10 +86,14 @@ namespace UnityEngine.Networking
                 {
                     HttpResponseMessage response = await client.SendAsync(request);
                     downloadHandler.text = await response.Content.ReadAsStringAsync();
+                    result = response.IsSuccessStatusCode ? Result.Success : Result.ProtocolError;
+                    error = response.IsSuccessStatusCode ? null : "HTTP/1.1 " + (int)response.StatusCode + " " + response.ReasonPhrase;
                 }
                 catch (Exception e)
                 {
                     Debug.Log("UnityWebRequest to " + uri + " failed: " + e.Message);
+                    result = Result.ConnectionError;
+                    error = e.Message;
                 }
                 operation.done = true;
             });

@@ -53,6 +53,12 @@ public class Scratch004Net : MonoBehaviour
 
         Debug.Log("Response: " + request.downloadHandler.text);
 
+        if (request.result != UnityWebRequest.Result.Success)
+        {
+            Debug.Log("Error: " + request.error);
+            yield break;
+        }
+
         MakeResult(result); 
     }
 

@@ -49,6 +49,7 @@ public class Scratch001Canvas : MonoBehaviour
             else
             {
                 StartCoroutine(EndOfGame());
+                enabled = false;
             }
         }
     }

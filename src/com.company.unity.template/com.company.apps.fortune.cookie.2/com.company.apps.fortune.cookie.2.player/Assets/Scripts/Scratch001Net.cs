@@ -33,6 +33,11 @@ public class Scratch001Net : MonoBehaviour
         yield return request.SendWebRequest();
         result = request.downloadHandler.text;
         Debug.Log("Response: " + request.downloadHandler.text);
+        if (request.result != UnityWebRequest.Result.Success)
+        {
+            Debug.Log("Error: " + request.error);
+            yield break;
+        }
         MakeResult(result);
     }
 

@@ -49,6 +49,7 @@ public class Scratch004Canvas : MonoBehaviour
             else
             {
                 StartCoroutine(EndOfGame());
+                enabled = false;
             }
         }
     }

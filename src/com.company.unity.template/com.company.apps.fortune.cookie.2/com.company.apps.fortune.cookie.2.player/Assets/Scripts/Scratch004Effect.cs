@@ -55,6 +55,7 @@ public class Scratch004Effect : MonoBehaviour
                 } else
                 {
                     StartCoroutine(NoMoneyCoroutine());
+                    enabled = false;
                 }
             }
         }

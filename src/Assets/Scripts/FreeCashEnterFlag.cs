@@ -11,11 +11,11 @@ public class FreeCashEnterFlag : MonoBehaviour
     {
         if (Global.Player.GetCredit() < Config.LEAST_CASH_TO_ENTER_FREE_CASH)
         {
-            freeMenu = (GameObject)Instantiate(FreeMenu, new Vector3(-200, 130, -5), Quaternion.identity);
+            freeMenu = Instantiate(FreeMenu, new Vector3(-200, 130, -5), Quaternion.identity);
             freeMenu.transform.SetParent(gameObject.transform, false);
         } else
         {
-            freeMenu = (GameObject)Instantiate(FreeLocked, new Vector3(-200, 130, -5), Quaternion.identity);
+            freeMenu = Instantiate(FreeLocked, new Vector3(-200, 130, -5), Quaternion.identity);
             freeMenu.transform.SetParent(gameObject.transform, false);
         }
     }

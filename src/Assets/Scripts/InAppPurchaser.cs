@@ -236,8 +236,8 @@ public class InAppPurchaser : MonoBehaviour, IStoreListener
                                                         action = "buy"});
         UnityWebRequest request = new UnityWebRequest("https://www.api-server.example/api/log/", "POST");
         byte[] bodyRaw = new System.Text.UTF8Encoding().GetBytes(json);
-        request.uploadHandler = (UploadHandler) new UploadHandlerRaw(bodyRaw);
-        request.downloadHandler = (DownloadHandler) new DownloadHandlerBuffer();
+        request.uploadHandler = new UploadHandlerRaw(bodyRaw);
+        request.downloadHandler = new DownloadHandlerBuffer();
         request.SetRequestHeader("Content-Type", "application/json");
 
         request.SetRequestHeader("Authorization", "JWT " + Global.Player.GetToken());

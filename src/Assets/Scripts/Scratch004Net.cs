@@ -42,8 +42,8 @@ public class Scratch004Net : MonoBehaviour
         string json = JsonUtility.ToJson(new Data() { uid = Global.Player.GetUID(), lottery_type = "4" });
         UnityWebRequest request = new UnityWebRequest("https://www.api-server.example/api/games/", "POST");
         byte[] bodyRaw = new UTF8Encoding().GetBytes(json);
-        request.uploadHandler = (UploadHandler) new UploadHandlerRaw(bodyRaw);
-        request.downloadHandler = (DownloadHandler) new DownloadHandlerBuffer();
+        request.uploadHandler = new UploadHandlerRaw(bodyRaw);
+        request.downloadHandler = new DownloadHandlerBuffer();
         request.SetRequestHeader("Content-Type", "application/json");
         request.SetRequestHeader("Authorization", "JWT " + Global.Player.GetToken());
 
@@ -105,17 +105,17 @@ public class Scratch004Net : MonoBehaviour
         int data7 = int.Parse(array[8]);
         int data8 = int.Parse(array[9]);
 
-        GameObject prefab0 = (GameObject)Instantiate(obj[data0], new Vector3(133, 50, -5), Quaternion.identity);
-        GameObject prefab1 = (GameObject)Instantiate(obj[data1], new Vector3(244, 50, -5), Quaternion.identity);
-        GameObject prefab2 = (GameObject)Instantiate(obj[data2], new Vector3(353, 50, -5), Quaternion.identity);
+        GameObject prefab0 = Instantiate(obj[data0], new Vector3(133, 50, -5), Quaternion.identity);
+        GameObject prefab1 = Instantiate(obj[data1], new Vector3(244, 50, -5), Quaternion.identity);
+        GameObject prefab2 = Instantiate(obj[data2], new Vector3(353, 50, -5), Quaternion.identity);
 
-        GameObject prefab3 = (GameObject)Instantiate(obj[data3], new Vector3(133, -32, -5), Quaternion.identity);
-        GameObject prefab4 = (GameObject)Instantiate(obj[data4], new Vector3(244, -32, -5), Quaternion.identity);
-        GameObject prefab5 = (GameObject)Instantiate(obj[data5], new Vector3(353, -32, -5), Quaternion.identity);
+        GameObject prefab3 = Instantiate(obj[data3], new Vector3(133, -32, -5), Quaternion.identity);
+        GameObject prefab4 = Instantiate(obj[data4], new Vector3(244, -32, -5), Quaternion.identity);
+        GameObject prefab5 = Instantiate(obj[data5], new Vector3(353, -32, -5), Quaternion.identity);
 
-        GameObject prefab6 = (GameObject)Instantiate(obj[data6], new Vector3(133, -115, -5), Quaternion.identity);
-        GameObject prefab7 = (GameObject)Instantiate(obj[data7], new Vector3(244, -115, -5), Quaternion.identity);
-        GameObject prefab8 = (GameObject)Instantiate(obj[data8], new Vector3(353, -115, -5), Quaternion.identity);
+        GameObject prefab6 = Instantiate(obj[data6], new Vector3(133, -115, -5), Quaternion.identity);
+        GameObject prefab7 = Instantiate(obj[data7], new Vector3(244, -115, -5), Quaternion.identity);
+        GameObject prefab8 = Instantiate(obj[data8], new Vector3(353, -115, -5), Quaternion.identity);
 
         prefab0.transform.SetParent(gameObject.transform, false);
         prefab1.transform.SetParent(gameObject.transform, false);

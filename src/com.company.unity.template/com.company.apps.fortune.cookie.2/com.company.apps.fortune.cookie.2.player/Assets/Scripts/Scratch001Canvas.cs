@@ -59,8 +59,8 @@ public class Scratch001Canvas : MonoBehaviour
         string json = JsonUtility.ToJson(new LogData { uid = Global.Player.GetUID(), credit = Global.Player.GetCredit().ToString(), action = "001" });
         var request = new UnityWebRequest("https://www.game-server.example/api/log/", "POST");
         byte[] bodyRaw = new System.Text.UTF8Encoding().GetBytes(json);
-        request.uploadHandler = (UploadHandler)new UploadHandlerRaw(bodyRaw);
-        request.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
+        request.uploadHandler = new UploadHandlerRaw(bodyRaw);
+        request.downloadHandler = new DownloadHandlerBuffer();
         request.SetRequestHeader("Content-Type", "application/json");
         request.SetRequestHeader("Authorization", "JWT " + Global.Player.GetToken());
         request.SendWebRequest();

@@ -31,7 +31,7 @@ public class Scratch001Effect : MonoBehaviour
             isPressed = false;
         }
         int x = (int)(mouse_position.x * 1000) - 350;
-        int y = (int)(mouse_position.y * 1000) + (int)(600);
+        int y = (int)(mouse_position.y * 1000) + 600;
 
         if (isPressed)
         {

@@ -26,8 +26,8 @@ public class Scratch001Net : MonoBehaviour
         string json = JsonUtility.ToJson(new Data { uid = Global.Player.GetUID(), lottery_type = "1" });
         var request = new UnityWebRequest("https://www.game-server.example/api/games/", "POST");
         byte[] bodyRaw = new System.Text.UTF8Encoding().GetBytes(json);
-        request.uploadHandler = (UploadHandler)new UploadHandlerRaw(bodyRaw);
-        request.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
+        request.uploadHandler = new UploadHandlerRaw(bodyRaw);
+        request.downloadHandler = new DownloadHandlerBuffer();
         request.SetRequestHeader("Content-Type", "application/json");
         request.SetRequestHeader("Authorization", "JWT " + Global.Player.GetToken());
         yield return request.SendWebRequest();

@@ -68,7 +68,7 @@ public class Scratch004Effect : MonoBehaviour
             isPressed = false;
         }
         int x = (int)(mouse_position.x * 1000) - 325;
-        int y = (int)(mouse_position.y * 1000) + (int)(500);
+        int y = (int)(mouse_position.y * 1000) + 500;
 
         if (isPressed)
         {

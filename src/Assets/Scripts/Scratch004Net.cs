@@ -83,39 +83,29 @@ public class Scratch004Net : MonoBehaviour
         obj.Add(obj15);
         obj.Add(obj16);
 
-        JObject a = JObject.Parse(result);
+        JObject result_json = JObject.Parse(result);
 
         char[] separator = {'[', ',', ']'};
 
-        string[] array = a.GetValue("data").ToString().Split(separator);
+        string[] array = result_json.GetValue("data").ToString().Split(separator);
 
-        int winning = int.Parse(a.GetValue("winning").ToString());
+        int winning = int.Parse(result_json.GetValue("winning").ToString());
 
-        int revenue = int.Parse(a.GetValue("revenue").ToString());
+        int revenue = int.Parse(result_json.GetValue("revenue").ToString());
 
         Global.Player.SetWinning(winning);
 
-        int data0 = int.Parse(array[1]);
-        int data1 = int.Parse(array[2]);
-        int data2 = int.Parse(array[3]);
-        int data3 = int.Parse(array[4]);
-        int data4 = int.Parse(array[5]);
-        int data5 = int.Parse(array[6]);
-        int data6 = int.Parse(array[7]);
-        int data7 = int.Parse(array[8]);
-        int data8 = int.Parse(array[9]);
+        GameObject prefab0 = Instantiate(obj[int.Parse(array[1])], new Vector3(133, 50, -5), Quaternion.identity);
+        GameObject prefab1 = Instantiate(obj[int.Parse(array[2])], new Vector3(244, 50, -5), Quaternion.identity);
+        GameObject prefab2 = Instantiate(obj[int.Parse(array[3])], new Vector3(353, 50, -5), Quaternion.identity);
 
-        GameObject prefab0 = Instantiate(obj[data0], new Vector3(133, 50, -5), Quaternion.identity);
-        GameObject prefab1 = Instantiate(obj[data1], new Vector3(244, 50, -5), Quaternion.identity);
-        GameObject prefab2 = Instantiate(obj[data2], new Vector3(353, 50, -5), Quaternion.identity);
+        GameObject prefab3 = Instantiate(obj[int.Parse(array[4])], new Vector3(133, -32, -5), Quaternion.identity);
+        GameObject prefab4 = Instantiate(obj[int.Parse(array[5])], new Vector3(244, -32, -5), Quaternion.identity);
+        GameObject prefab5 = Instantiate(obj[int.Parse(array[6])], new Vector3(353, -32, -5), Quaternion.identity);
 
-        GameObject prefab3 = Instantiate(obj[data3], new Vector3(133, -32, -5), Quaternion.identity);
-        GameObject prefab4 = Instantiate(obj[data4], new Vector3(244, -32, -5), Quaternion.identity);
-        GameObject prefab5 = Instantiate(obj[data5], new Vector3(353, -32, -5), Quaternion.identity);
-
-        GameObject prefab6 = Instantiate(obj[data6], new Vector3(133, -115, -5), Quaternion.identity);
-        GameObject prefab7 = Instantiate(obj[data7], new Vector3(244, -115, -5), Quaternion.identity);
-        GameObject prefab8 = Instantiate(obj[data8], new Vector3(353, -115, -5), Quaternion.identity);
+        GameObject prefab6 = Instantiate(obj[int.Parse(array[7])], new Vector3(133, -115, -5), Quaternion.identity);
+        GameObject prefab7 = Instantiate(obj[int.Parse(array[8])], new Vector3(244, -115, -5), Quaternion.identity);
+        GameObject prefab8 = Instantiate(obj[int.Parse(array[9])], new Vector3(353, -115, -5), Quaternion.identity);
 
         prefab0.transform.SetParent(gameObject.transform, false);
         prefab1.transform.SetParent(gameObject.transform, false);

@@ -61,16 +61,6 @@ public class Scratch001Net : MonoBehaviour
         int rev5 = int.Parse(JObject.Parse(result_json.GetValue("row5").ToString()).GetValue("revenue").ToString());
         int winning = int.Parse(result_json.GetValue("winning").ToString());
         Global.Player.SetWinning(winning);
-        int a = row1[0];
-        int b = row1[1];
-        int c = row2[0];
-        int d = row2[1];
-        int e = row3[0];
-        int f = row3[1];
-        int g = row4[0];
-        int h = row4[1];
-        int i = row5[0];
-        int j = row5[1];
         if (rev1 == 1)
         {
             rev1 = 0;
@@ -172,36 +162,36 @@ public class Scratch001Net : MonoBehaviour
             rev5 = 4;
         }
 
-        GameObject M_objAt1 = Instantiate(objs[a], new Vector3(150f, 138f, -5f), Quaternion.identity);
-        GameObject M_objAt2 = Instantiate(objs[b], new Vector3(202f, 138f, -5f), Quaternion.identity);
-        GameObject M_objAt3 = Instantiate(objs[c], new Vector3(150f, 74f, -5f), Quaternion.identity);
-        GameObject M_objAt4 = Instantiate(objs[d], new Vector3(202f, 74f, -5f), Quaternion.identity);
-        GameObject M_objAt5 = Instantiate(objs[e], new Vector3(150f, 9f, -5f), Quaternion.identity);
-        GameObject M_objAt6 = Instantiate(objs[f], new Vector3(202f, 9f, -5f), Quaternion.identity);
-        GameObject M_objAt7 = Instantiate(objs[g], new Vector3(150f, -56f, -5f), Quaternion.identity);
-        GameObject M_objAt8 = Instantiate(objs[h], new Vector3(202f, -56f, -5f), Quaternion.identity);
-        GameObject M_objAt9 = Instantiate(objs[i], new Vector3(150f, -120f, -5f), Quaternion.identity);
-        GameObject M_objAt10 = Instantiate(objs[j], new Vector3(202f, -120f, -5f), Quaternion.identity);
-        GameObject M_objAt11 = Instantiate(revenue[rev1], new Vector3(342f, 138f, -5f), Quaternion.identity);
-        GameObject M_objAt12 = Instantiate(revenue[rev2], new Vector3(342f, 74f, -5f), Quaternion.identity);
-        GameObject M_objAt13 = Instantiate(revenue[rev3], new Vector3(342f, 9f, -5f), Quaternion.identity);
-        GameObject M_objAt14 = Instantiate(revenue[rev4], new Vector3(342f, -56f, -5f), Quaternion.identity);
-        GameObject M_objAt15 = Instantiate(revenue[rev5], new Vector3(342f, -120f, -5f), Quaternion.identity);
+        GameObject symbol1 = Instantiate(objs[row1[0]], new Vector3(150f, 138f, -5f), Quaternion.identity);
+        GameObject symbol2 = Instantiate(objs[row1[1]], new Vector3(202f, 138f, -5f), Quaternion.identity);
+        GameObject symbol3 = Instantiate(objs[row2[0]], new Vector3(150f, 74f, -5f), Quaternion.identity);
+        GameObject symbol4 = Instantiate(objs[row2[1]], new Vector3(202f, 74f, -5f), Quaternion.identity);
+        GameObject symbol5 = Instantiate(objs[row3[0]], new Vector3(150f, 9f, -5f), Quaternion.identity);
+        GameObject symbol6 = Instantiate(objs[row3[1]], new Vector3(202f, 9f, -5f), Quaternion.identity);
+        GameObject symbol7 = Instantiate(objs[row4[0]], new Vector3(150f, -56f, -5f), Quaternion.identity);
+        GameObject symbol8 = Instantiate(objs[row4[1]], new Vector3(202f, -56f, -5f), Quaternion.identity);
+        GameObject symbol9 = Instantiate(objs[row5[0]], new Vector3(150f, -120f, -5f), Quaternion.identity);
+        GameObject symbol10 = Instantiate(objs[row5[1]], new Vector3(202f, -120f, -5f), Quaternion.identity);
+        GameObject revenueTag1 = Instantiate(revenue[rev1], new Vector3(342f, 138f, -5f), Quaternion.identity);
+        GameObject revenueTag2 = Instantiate(revenue[rev2], new Vector3(342f, 74f, -5f), Quaternion.identity);
+        GameObject revenueTag3 = Instantiate(revenue[rev3], new Vector3(342f, 9f, -5f), Quaternion.identity);
+        GameObject revenueTag4 = Instantiate(revenue[rev4], new Vector3(342f, -56f, -5f), Quaternion.identity);
+        GameObject revenueTag5 = Instantiate(revenue[rev5], new Vector3(342f, -120f, -5f), Quaternion.identity);
 
-        M_objAt11.transform.SetParent(this.gameObject.transform, false);
-        M_objAt12.transform.SetParent(this.gameObject.transform, false);
-        M_objAt13.transform.SetParent(this.gameObject.transform, false);
-        M_objAt14.transform.SetParent(this.gameObject.transform, false);
-        M_objAt15.transform.SetParent(this.gameObject.transform, false);
-        M_objAt1.transform.SetParent(this.gameObject.transform, false);
-        M_objAt2.transform.SetParent(this.gameObject.transform, false);
-        M_objAt3.transform.SetParent(this.gameObject.transform, false);
-        M_objAt4.transform.SetParent(this.gameObject.transform, false);
-        M_objAt5.transform.SetParent(this.gameObject.transform, false);
-        M_objAt6.transform.SetParent(this.gameObject.transform, false);
-        M_objAt7.transform.SetParent(this.gameObject.transform, false);
-        M_objAt8.transform.SetParent(this.gameObject.transform, false);
-        M_objAt9.transform.SetParent(this.gameObject.transform, false);
-        M_objAt10.transform.SetParent(this.gameObject.transform, false);
+        revenueTag1.transform.SetParent(this.gameObject.transform, false);
+        revenueTag2.transform.SetParent(this.gameObject.transform, false);
+        revenueTag3.transform.SetParent(this.gameObject.transform, false);
+        revenueTag4.transform.SetParent(this.gameObject.transform, false);
+        revenueTag5.transform.SetParent(this.gameObject.transform, false);
+        symbol1.transform.SetParent(this.gameObject.transform, false);
+        symbol2.transform.SetParent(this.gameObject.transform, false);
+        symbol3.transform.SetParent(this.gameObject.transform, false);
+        symbol4.transform.SetParent(this.gameObject.transform, false);
+        symbol5.transform.SetParent(this.gameObject.transform, false);
+        symbol6.transform.SetParent(this.gameObject.transform, false);
+        symbol7.transform.SetParent(this.gameObject.transform, false);
+        symbol8.transform.SetParent(this.gameObject.transform, false);
+        symbol9.transform.SetParent(this.gameObject.transform, false);
+        symbol10.transform.SetParent(this.gameObject.transform, false);
     }
 }
